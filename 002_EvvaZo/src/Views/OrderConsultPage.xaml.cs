@@ -1,8 +1,5 @@
-using EvvaZo.FlexAPI;
-using EvvaZo.Helpers;
 using EvvaZo.Models;
 using EvvaZo.ViewModels;
-using EvvaZo.Views.Components;
 using FormsComponents;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

@@ -1,5 +1,3 @@
-using EvvaZo.Database;
-using EvvaZo.Helpers;
 using EvvaZo.Models;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

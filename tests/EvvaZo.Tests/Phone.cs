@@ -1,0 +1,189 @@
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
+using EvvaZo.Example;
+using EvvaZo.Models;
+using EvvaZo.Services;
+using Plugin.Connectivity;
+using Rg.Plugins.Popup.Services;
+using WebService;
+using Xamarin.Forms;
+using Xamarin.Forms.Internals;
+using Xamarin.Forms.Platform.Headless;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace EvvaZo.Tests
+{
+    /// <summary>
+    /// The app as its user has it: started as the example starts it, on the phone stand-in,
+    /// against the web-service stand-in on a free port of its own.
+    /// </summary>
+    public sealed class Phone : IDisposable
+    {
+        public const string Cpf = "11122233344", Senha = "ana123";
+
+        private readonly ConcurrentQueue<AlertArguments> _alerts = new ConcurrentQueue<AlertArguments>();
+        private readonly ConcurrentQueue<PromptArguments> _prompts = new ConcurrentQueue<PromptArguments>();
+        private readonly object _subscriber = new object();
+
+        static Phone() => Forms.Init();
+
+        public Phone(string folder = null)
+        {
+            Folder = folder ?? Directory.CreateTempSubdirectory("evvazo-").FullName;
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            var port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            Server = new WebServiceStub(port, Path.Combine(AppContext.BaseDirectory, "sample-data.json"), Path.Combine(Folder, "outbox"));
+            Config.UriDefault = $"http://localhost:{port}/";
+            Connected = true;
+            AuthServices.Sair();
+            foreach (var popup in PopupNavigation.Instance.PopupStack)
+                PopupNavigation.RemovePageAsync(popup);
+            MessagingCenter.Subscribe<Page, AlertArguments>(_subscriber, Page.AlertSignalName, (page, alert) => _alerts.Enqueue(alert));
+            MessagingCenter.Subscribe<Page, PromptArguments>(_subscriber, Page.PromptSignalName, (page, prompt) => _prompts.Enqueue(prompt));
+            App = new App(new PlatformInitializer(Folder));
+            Forms.LoadApplication(App);
+        }
+
+        public string Folder { get; }
+        public App App { get; }
+        public WebServiceStub Server { get; }
+
+        public bool Connected
+        {
+            set => ((ConnectivityImplementation)CrossConnectivity.Current).Override = value;
+        }
+
+        /// <summary>
+        /// The page on top: an open popup, else the page on screen.
+        /// </summary>
+        public Page Top
+        {
+            get
+            {
+                var popup = PopupNavigation.Instance.PopupStack.LastOrDefault();
+                if (popup != null)
+                    return popup;
+                Page page = App.MainPage;
+                while (true)
+                {
+                    if (page is MasterDetailPage master)
+                        page = master.Detail;
+                    else if (page is NavigationPage navigation)
+                        page = navigation.CurrentPage;
+                    else
+                        return page;
+                }
+            }
+        }
+
+        public T On<T>() where T : Page
+        {
+            Until(() => Top is T, typeof(T).Name + " on top, not " + Top?.GetType().Name);
+            return (T)Top;
+        }
+
+        public static void Until(Func<bool> condition, string what = "the condition")
+        {
+            if (!SpinWait.SpinUntil(() => { try { return condition(); } catch (Exception) { return false; } }, TimeSpan.FromSeconds(10)))
+                Assert.Fail("Waited in vain for " + what);
+        }
+
+        public AlertArguments Alert()
+        {
+            AlertArguments alert = null;
+            Until(() => _alerts.TryDequeue(out alert), "an alert");
+            return alert;
+        }
+
+        public void Answer(string message, bool accept)
+        {
+            var alert = Alert();
+            Assert.Contains(message, alert.Message);
+            alert.SetResult(accept);
+        }
+
+        public PromptArguments Prompt()
+        {
+            PromptArguments prompt = null;
+            Until(() => _prompts.TryDequeue(out prompt), "a prompt");
+            return prompt;
+        }
+
+        public bool NoAlert() => _alerts.IsEmpty;
+
+        public static IEnumerable<Element> Elements(Element root)
+        {
+            yield return root;
+            var children = ((IElementController)root).LogicalChildren.AsEnumerable();
+            if (root is ListView list && list.HeaderElement != null)
+                children = children.Append(list.HeaderElement);
+            foreach (var element in children.SelectMany(Elements))
+                yield return element;
+        }
+
+        public T Find<T>(Func<T, bool> match = null, Page page = null) where T : Element
+        {
+            T found = null;
+            Until(() => (found = Elements(page ?? Top).OfType<T>().FirstOrDefault(match ?? (e => true))) != null, "a " + typeof(T).Name);
+            return found;
+        }
+
+        public Button Button(string text) => Find<Button>(b => b.Text.Trim() == text);
+
+        public void Tap(string button)
+        {
+            var found = Button(button);
+            Until(() => found.IsEnabled, button + " enabled");
+            ((IButtonController)found).SendClicked();
+        }
+
+        public void Type(string placeholder, string text) =>
+            Find<InputView>(e => (e as Entry)?.Placeholder == placeholder || (e as SearchBar)?.Placeholder == placeholder).Text = text;
+
+        public ListView List(Page page = null) => Find<ListView>(page: page);
+
+        /// <summary>
+        /// The rows of the first list on the page: their items once it has some.
+        /// </summary>
+        public List<T> Rows<T>(int atLeast = 1)
+        {
+            List<T> rows = null;
+            Until(() => (rows = (List().ItemsSource as IEnumerable<T>)?.ToList())?.Count >= atLeast, "rows of " + typeof(T).Name);
+            return rows;
+        }
+
+        public void TapRow(object item, ListView list = null)
+        {
+            list = list ?? List();
+            var index = list.ItemsSource.Cast<object>().ToList().IndexOf(item);
+            Assert.True(index >= 0, "no such row");
+            list.NotifyRowTapped(index, null);
+        }
+
+        public void LogIn(string cpf = Cpf, string senha = Senha)
+        {
+            On<EvvaZo.Views.LoginPage>();
+            Type("CPF", cpf);
+            Type("Senha", senha);
+            Tap("Entrar");
+        }
+
+        public void Dispose()
+        {
+            MessagingCenter.Unsubscribe<Page, AlertArguments>(_subscriber, Page.AlertSignalName);
+            MessagingCenter.Unsubscribe<Page, PromptArguments>(_subscriber, Page.PromptSignalName);
+            Connected = true;
+            Server.Dispose();
+        }
+    }
+}
