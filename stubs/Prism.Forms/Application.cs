@@ -48,7 +48,7 @@ namespace Prism
         {
             if (!_pages.TryGetValue(name, out var type))
                 throw new ArgumentException("No page is registered for navigation as " + name);
-            var page = (Page)Container.Resolve(type);
+            var page = (Page)Activator.CreateInstance(type);
             if (!page.IsSet(Mvvm.ViewModelLocator.AutowireViewModelProperty))
                 Mvvm.ViewModelLocator.Autowire(page);
             return page;

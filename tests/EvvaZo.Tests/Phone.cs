@@ -37,6 +37,8 @@ namespace EvvaZo.Tests
 
         public Phone(string folder = null)
         {
+            // The phone has no synchronization context: the app's work goes on where it started.
+            SynchronizationContext.SetSynchronizationContext(null);
             Folder = folder ?? Directory.CreateTempSubdirectory("evvazo-").FullName;
             var listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();

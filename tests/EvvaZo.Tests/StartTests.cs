@@ -16,5 +16,42 @@ namespace EvvaZo.Tests
                 Assert.IsType<LoginPageViewModel>(phone.On<LoginPage>().BindingContext);
             }
         }
+
+        private static void TapMenu(Phone phone, MasterPage master, string name)
+        {
+            var menu = phone.List(master.Master);
+            phone.TapRow(menu.ItemsSource.Cast<Menu>().Single(m => m.Nome == name), menu);
+        }
+
+        [Fact]
+        public void EveryMenuTapPutsItsPageOnMainPageOnceAlsoAfterAReset()
+        {
+            using (var phone = new Phone())
+            {
+                phone.LogIn();
+                phone.On<MainPage>();
+                var master = (MasterPage)phone.App.MainPage;
+                foreach (var (name, page) in new[] { ("Clientes", typeof(ClientPage)), ("Produtos", typeof(ProductsPage)),
+                    ("Formas de pagamento", typeof(PaymentMethodsPage)), ("Condições de pagamento", typeof(PaymentCondition)) })
+                {
+                    for (var tap = 0; tap < 2; tap++)
+                    {
+                        var detail = master.Detail;
+                        TapMenu(phone, master, name);
+                        Phone.Until(() => master.Detail != detail && phone.Top.GetType() == page, name);
+                        Assert.IsType<MainPage>(((NavigationPage)master.Detail).RootPage);
+                        Assert.Equal(2, ((NavigationPage)master.Detail).StackDepth);
+                    }
+                }
+
+                ((MasterPageViewModel)master.BindingContext).ReturnNavigation("/MasterPage/NavigationPage/MainPage").Wait();
+                var newMaster = (MasterPage)phone.App.MainPage;
+                Assert.NotSame(master, newMaster);
+                var oldDetail = master.Detail;
+                TapMenu(phone, newMaster, "Clientes");
+                phone.On<ClientPage>();
+                Assert.Same(oldDetail, master.Detail);
+            }
+        }
     }
 }

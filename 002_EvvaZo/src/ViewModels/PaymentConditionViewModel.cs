@@ -56,9 +56,7 @@ namespace EvvaZo.ViewModels
             openDialog = UserDialogs.Instance;
             SyncPaymentsConditionsCommand = new Xamarin.Forms.Command(SyncPaymentsConditions);
 
-            // Starts from the product sync time; after a sync it switches to the payment-condition
-            // time.
-            LastSinc = Settings.ProductLastUpdate;
+            LastSinc = Settings.PaymentConditionsLastUpdate;
             SyncService = _syncService;
         }
         /// <summary>

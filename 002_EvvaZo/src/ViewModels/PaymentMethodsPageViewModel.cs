@@ -56,9 +56,7 @@ namespace EvvaZo.ViewModels
             openDialog = UserDialogs.Instance;
             SyncPaymentsMethodsCommand = new Xamarin.Forms.Command(SyncPaymentsMethods);
             
-            // Starts from the product sync time; after a sync it switches to the payment-forms
-            // time.
-            LastSinc = Settings.ProductLastUpdate;
+            LastSinc = Settings.PaymentFormsLastUpdate;
             SyncService = _syncService;
         }
         /// <summary>

@@ -1,0 +1,152 @@
+using System;
+using System.Linq;
+using EvvaZo.Models;
+using EvvaZo.Services;
+using EvvaZo.ViewModels;
+using EvvaZo.Views;
+using Xamarin.Forms;
+using Xunit;
+
+namespace EvvaZo.Tests
+{
+    public class LoginAndSyncTests
+    {
+        [Fact]
+        public void OnlineLoginLeadsToMainPageAndAWrongPasswordToTheAlert()
+        {
+            using (var phone = new Phone())
+            {
+                phone.On<LoginPage>();
+                phone.Type("CPF", Phone.Cpf);
+                Assert.False(phone.Button("Entrar").IsEnabled);
+
+                phone.LogIn(Phone.Cpf, "errada");
+                var alert = phone.Alert();
+                Assert.Equal("CPF ou senha inválido.", alert.Message);
+                alert.SetResult(false);
+                Assert.IsType<LoginPage>(phone.Top);
+
+                phone.LogIn();
+                phone.On<MainPage>();
+                Assert.IsType<MasterPage>(phone.App.MainPage);
+                Assert.Equal("Ana Souza", AuthServices.UserAuth.Vendedor.Nome);
+            }
+        }
+
+        [Fact]
+        public void OfflineLoginTakesASellerWhoLoggedInOnlineBefore()
+        {
+            string folder;
+            using (var online = new Phone())
+            {
+                folder = online.Folder;
+                online.LogIn();
+                online.On<MainPage>();
+            }
+            using (var phone = new Phone(folder))
+            {
+                phone.Connected = false;
+                phone.LogIn("55566677788", "bruno456");
+                Assert.Equal("CPF ou senha inválido.", phone.Alert().Message);
+
+                phone.LogIn();
+                phone.On<MainPage>();
+                Assert.False(AuthServices.IsOnlineAuth);
+            }
+        }
+
+        private static DateTime Shown(Phone phone, string name) =>
+            phone.Find<ListView>(page: phone.On<MainPage>()).ItemsSource.Cast<ShowItensMainPage>().Single(i => i.Name == name).LastUpdate;
+
+        [Fact]
+        public void SyncAllFillsTheTablesAndShowsTheTimesAndRenewsAnOfflineSession()
+        {
+            string folder;
+            using (var online = new Phone())
+            {
+                folder = online.Folder;
+                online.LogIn();
+                online.On<MainPage>();
+            }
+            using (var phone = new Phone(folder))
+            {
+                phone.Connected = false;
+                phone.LogIn();
+                phone.On<MainPage>();
+                phone.Tap("Sincronizar tudo");
+                Assert.Equal("Sem Conexão", phone.Alert().Title);
+
+                phone.Connected = true;
+                phone.Tap("Sincronizar tudo");
+                Phone.Until(() => Shown(phone, "Condição de pagamento") != default && Shown(phone, "Produtos") != default, "the new times");
+                Assert.True(AuthServices.IsOnlineAuth);
+                Assert.NotEqual(default, Shown(phone, "Clientes"));
+                Assert.NotEqual(default, Shown(phone, "Forma de pagamento"));
+                var db = new SQLite.SQLiteConnection(System.IO.Path.Combine(folder, "EvvaZo.db3"));
+                Assert.Equal(new[] { 3, 3, 3, 3, 6, 8 }, new[] { db.Table<Client>().Count(), db.Table<Models.PaymentCondition>().Count(),
+                    db.Table<PaymentMethods>().Count(), db.Table<Product>().Count(), db.Table<Preprod>().Count(), db.Table<Impest>().Count() });
+                Assert.True(phone.NoAlert());
+            }
+        }
+
+        private static void Open(Phone phone, string menu)
+        {
+            var master = (MasterPage)phone.App.MainPage;
+            var list = phone.List(master.Master);
+            phone.TapRow(list.ItemsSource.Cast<Menu>().Single(m => m.Nome == menu), list);
+        }
+
+        [Fact]
+        public void EachUpdateButtonDownloadsItsTableAndEachPageShowsItsOwnTime()
+        {
+            using (var phone = new Phone())
+            {
+                phone.LogIn();
+                phone.On<MainPage>();
+                foreach (var (menu, button, page) in new[] {
+                    ("Clientes", "Atualizar Clientes", typeof(ClientPage)),
+                    ("Produtos", "Atualizar Produtos", typeof(ProductsPage)),
+                    ("Formas de pagamento", "Atualizar Formas de Pagamento", typeof(PaymentMethodsPage)),
+                    ("Condições de pagamento", "Atualizar Condição de Pagamento", typeof(Views.PaymentCondition)) })
+                {
+                    Open(phone, menu);
+                    Phone.Until(() => phone.Top.GetType() == page, menu);
+                    phone.Tap(button);
+                    Assert.True(phone.Rows<object>().Count >= 2);
+                    Phone.Until(() => (DateTime)phone.Top.BindingContext.GetType().GetProperty("LastSinc").GetValue(phone.Top.BindingContext) != default, menu + " time");
+                }
+
+                Assert.True(Settings.PaymentFormsLastUpdate < Settings.PaymentConditionsLastUpdate);
+                foreach (var (menu, time) in new[] { ("Formas de pagamento", Settings.PaymentFormsLastUpdate), ("Condições de pagamento", Settings.PaymentConditionsLastUpdate),
+                    ("Produtos", Settings.ProductLastUpdate), ("Clientes", Settings.ClientLastUpdate) })
+                {
+                    Open(phone, menu);
+                    Phone.Until(() => (phone.Top.BindingContext as ViewModelBase)?.GetType().GetProperty("LastSinc") != null && phone.Top.Title.StartsWith(menu.Substring(0, 5)), menu);
+                    Assert.Equal(time, (DateTime)phone.Top.BindingContext.GetType().GetProperty("LastSinc").GetValue(phone.Top.BindingContext));
+                }
+            }
+        }
+
+        [Fact]
+        public void ClientSearchFiltersInAnyCaseAndAnEmptyBoxShowsAll()
+        {
+            using (var phone = new Phone())
+            {
+                phone.LogIn();
+                phone.On<MainPage>();
+                phone.Tap("Sincronizar tudo");
+                Phone.Until(() => Settings.ImpestLastUpdate != default, "the sync");
+                Open(phone, "Clientes");
+                phone.On<ClientPage>();
+                Assert.Equal(3, phone.Rows<Client>(3).Count);
+                foreach (var (text, name) in new[] { ("praça", "Mercado Bom Preço Ltda"), ("AVENIDA", "Padaria Pão Quente"), ("pão quente", "Padaria Pão Quente"), ("empório f", "Empório Fechado") })
+                {
+                    phone.Type("Procurar", text);
+                    Assert.Equal(name, Assert.Single(phone.Rows<Client>()).Name);
+                }
+                phone.Type("Procurar", "");
+                Assert.Equal(3, phone.Rows<Client>().Count);
+            }
+        }
+    }
+}
