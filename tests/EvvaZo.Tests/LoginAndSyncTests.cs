@@ -89,13 +89,6 @@ namespace EvvaZo.Tests
             }
         }
 
-        private static void Open(Phone phone, string menu)
-        {
-            var master = (MasterPage)phone.App.MainPage;
-            var list = phone.List(master.Master);
-            phone.TapRow(list.ItemsSource.Cast<Menu>().Single(m => m.Nome == menu), list);
-        }
-
         [Fact]
         public void EachUpdateButtonDownloadsItsTableAndEachPageShowsItsOwnTime()
         {
@@ -109,7 +102,7 @@ namespace EvvaZo.Tests
                     ("Formas de pagamento", "Atualizar Formas de Pagamento", typeof(PaymentMethodsPage)),
                     ("Condições de pagamento", "Atualizar Condição de Pagamento", typeof(Views.PaymentCondition)) })
                 {
-                    Open(phone, menu);
+                    phone.Menu(menu);
                     Phone.Until(() => phone.Top.GetType() == page, menu);
                     phone.Tap(button);
                     Assert.True(phone.Rows<object>().Count >= 2);
@@ -120,7 +113,7 @@ namespace EvvaZo.Tests
                 foreach (var (menu, time) in new[] { ("Formas de pagamento", Settings.PaymentFormsLastUpdate), ("Condições de pagamento", Settings.PaymentConditionsLastUpdate),
                     ("Produtos", Settings.ProductLastUpdate), ("Clientes", Settings.ClientLastUpdate) })
                 {
-                    Open(phone, menu);
+                    phone.Menu(menu);
                     Phone.Until(() => (phone.Top.BindingContext as ViewModelBase)?.GetType().GetProperty("LastSinc") != null && phone.Top.Title.StartsWith(menu.Substring(0, 5)), menu);
                     Assert.Equal(time, (DateTime)phone.Top.BindingContext.GetType().GetProperty("LastSinc").GetValue(phone.Top.BindingContext));
                 }
@@ -132,11 +125,8 @@ namespace EvvaZo.Tests
         {
             using (var phone = new Phone())
             {
-                phone.LogIn();
-                phone.On<MainPage>();
-                phone.Tap("Sincronizar tudo");
-                Phone.Until(() => Settings.ImpestLastUpdate != default, "the sync");
-                Open(phone, "Clientes");
+                phone.Ready();
+                phone.Menu("Clientes");
                 phone.On<ClientPage>();
                 Assert.Equal(3, phone.Rows<Client>(3).Count);
                 foreach (var (text, name) in new[] { ("praça", "Mercado Bom Preço Ltda"), ("AVENIDA", "Padaria Pão Quente"), ("pão quente", "Padaria Pão Quente"), ("empório f", "Empório Fechado") })

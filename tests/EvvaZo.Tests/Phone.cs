@@ -180,6 +180,54 @@ namespace EvvaZo.Tests
             Tap("Entrar");
         }
 
+        /// <summary>
+        /// Logged in, with every table downloaded, on MainPage.
+        /// </summary>
+        public void Ready()
+        {
+            LogIn();
+            On<EvvaZo.Views.MainPage>();
+            Tap("Sincronizar tudo");
+            Until(() => Settings.ImpestLastUpdate != default, "the downloads");
+        }
+
+        public void Menu(string name)
+        {
+            var list = List(((MasterDetailPage)App.MainPage).Master);
+            TapRow(list.ItemsSource.Cast<EvvaZo.Menu>().Single(m => m.Nome == name), list);
+        }
+
+        /// <summary>
+        /// From MainPage through a new order's pages, each by tapping as a user does, to
+        /// ResumeOrderPage.
+        /// </summary>
+        public void NewOrder(string client, string condition, params (string name, int quantity)[] products)
+        {
+            Tap("Novo pedido");
+            On<EvvaZo.Views.SelectClientPage>();
+            TapRow(Rows<ClientSelected>(2).Single(c => c.client.NickName == client));
+            Tap("Produtos");
+            Answer("Deseja continuar?", true);
+            On<EvvaZo.Views.SelectProductsPage>();
+            foreach (var (name, quantity) in products)
+                Pick(name, quantity);
+            Tap("Condição de pagamento");
+            On<EvvaZo.Views.SelectpaymentConditionPage>();
+            TapRow(Rows<PaymentConditionSelected>(3).Single(c => c.condition.Name == condition));
+            Tap("Resumo do pedido");
+            On<EvvaZo.Views.ResumeOrderPage>();
+        }
+
+        public void Pick(string product, int quantity)
+        {
+            var page = Top;
+            TapRow(Rows<ProductSelected>().Single(p => p.product.Name == product));
+            On<EvvaZo.popup.PopupQtdProducts>();
+            Find<Entry>().Text = quantity.ToString();
+            Tap("Fechar");
+            Until(() => Top == page, "the popup closed");
+        }
+
         public void Dispose()
         {
             MessagingCenter.Unsubscribe<Page, AlertArguments>(_subscriber, Page.AlertSignalName);

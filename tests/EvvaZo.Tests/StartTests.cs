@@ -17,12 +17,6 @@ namespace EvvaZo.Tests
             }
         }
 
-        private static void TapMenu(Phone phone, MasterPage master, string name)
-        {
-            var menu = phone.List(master.Master);
-            phone.TapRow(menu.ItemsSource.Cast<Menu>().Single(m => m.Nome == name), menu);
-        }
-
         [Fact]
         public void EveryMenuTapPutsItsPageOnMainPageOnceAlsoAfterAReset()
         {
@@ -37,7 +31,7 @@ namespace EvvaZo.Tests
                     for (var tap = 0; tap < 2; tap++)
                     {
                         var detail = master.Detail;
-                        TapMenu(phone, master, name);
+                        phone.Menu(name);
                         Phone.Until(() => master.Detail != detail && phone.Top.GetType() == page, name);
                         Assert.IsType<MainPage>(((NavigationPage)master.Detail).RootPage);
                         Assert.Equal(2, ((NavigationPage)master.Detail).StackDepth);
@@ -48,7 +42,7 @@ namespace EvvaZo.Tests
                 var newMaster = (MasterPage)phone.App.MainPage;
                 Assert.NotSame(master, newMaster);
                 var oldDetail = master.Detail;
-                TapMenu(phone, newMaster, "Clientes");
+                phone.Menu("Clientes");
                 phone.On<ClientPage>();
                 Assert.Same(oldDetail, master.Detail);
             }

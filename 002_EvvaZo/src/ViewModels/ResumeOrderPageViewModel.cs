@@ -170,8 +170,8 @@ namespace EvvaZo.ViewModels
             
         }
         /// <summary>
-        /// After confirmation, stamps the order with today's date as dd/MM/yyyy and stores it with
-        /// its products.
+        /// After confirmation, stamps the order with today's date as dd/MM/yyyy and the logged-in
+        /// seller, and stores it with its products.
         /// </summary>
         public async void SaveOrder()
         {
@@ -181,6 +181,7 @@ namespace EvvaZo.ViewModels
             {
                 var ret = _orderService.ReturnOrder();
                 ret.DateOrder = DateTime.Now.ToString("dd/MM/yyyy");
+                ret.idVendedor = AuthServices.UserAuth.Vendedor.Id;
                 try
                 {
 

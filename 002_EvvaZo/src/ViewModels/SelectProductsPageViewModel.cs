@@ -315,16 +315,16 @@ namespace EvvaZo.ViewModels
         }
 
         /// <summary>
-        /// The search text is upper-cased and written back to TextSearch, then matched with a
-        /// case-sensitive Contains. Only product names holding the upper-case text are found. Empty
-        /// or null text restores the full list.
+        /// The search text is upper-cased and written back to TextSearch, then matched against the
+        /// upper-cased name, so a name is found in any case. Empty or null text restores the full
+        /// list.
         /// </summary>
         public void SearchProduct()
         {
             if (!string.IsNullOrEmpty(TextSearch))
             {
                 TextSearch = TextSearch.ToUpper();
-                var listaPesquisa = ProductsOriginal.Where(o => o.product.DisplayName.Contains(TextSearch)).ToList();
+                var listaPesquisa = ProductsOriginal.Where(o => o.product.DisplayName.ToUpper().Contains(TextSearch)).ToList();
                 Products = new ObservableCollection<ProductSelected>(listaPesquisa);
                 return;
             }
