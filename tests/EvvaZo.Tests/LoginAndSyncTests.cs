@@ -82,7 +82,7 @@ namespace EvvaZo.Tests
                 Assert.True(AuthServices.IsOnlineAuth);
                 Assert.NotEqual(default, Shown(phone, "Clientes"));
                 Assert.NotEqual(default, Shown(phone, "Forma de pagamento"));
-                var db = new SQLite.SQLiteConnection(System.IO.Path.Combine(folder, "EvvaZo.db3"));
+                var db = phone.Database();
                 Assert.Equal(new[] { 3, 3, 3, 3, 6, 8 }, new[] { db.Table<Client>().Count(), db.Table<Models.PaymentCondition>().Count(),
                     db.Table<PaymentMethods>().Count(), db.Table<Product>().Count(), db.Table<Preprod>().Count(), db.Table<Impest>().Count() });
                 Assert.True(phone.NoAlert());

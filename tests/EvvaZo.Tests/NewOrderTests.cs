@@ -152,7 +152,7 @@ namespace EvvaZo.Tests
                 phone.Answer("cancelar o pedido", true);
                 phone.On<MainPage>();
 
-                var db = new SQLiteConnection(System.IO.Path.Combine(phone.Folder, "EvvaZo.db3"));
+                var db = phone.Database();
                 var orders = db.Table<Order>().ToList();
                 Assert.Equal(2, orders.Count);
                 var first = orders[0];

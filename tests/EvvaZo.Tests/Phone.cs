@@ -218,6 +218,20 @@ namespace EvvaZo.Tests
             On<EvvaZo.Views.ResumeOrderPage>();
         }
 
+        /// <summary>
+        /// Finishes the order on ResumeOrderPage, back to MainPage.
+        /// </summary>
+        public void Save()
+        {
+            var model = (EvvaZo.ViewModels.ResumeOrderPageViewModel)On<EvvaZo.Views.ResumeOrderPage>().BindingContext;
+            Until(() => model.ProductList != null, "the order's lines and totals");
+            Tap("Finalizar pedido");
+            Answer("finalizar esse pedido", true);
+            On<EvvaZo.Views.MainPage>();
+        }
+
+        public SQLite.SQLiteConnection Database() => new SQLite.SQLiteConnection(Path.Combine(Folder, "EvvaZo.db3"));
+
         public void Pick(string product, int quantity)
         {
             var page = Top;

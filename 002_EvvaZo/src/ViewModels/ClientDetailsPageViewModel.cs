@@ -12,7 +12,7 @@ using Xamarin.Forms;
 namespace EvvaZo.ViewModels
 {
     /// <summary>
-    /// Shows one customer and up to four of their most recent orders, any of which can be reopened
+    /// Shows one customer and up to three of their most recent orders, any of which can be reopened
     /// for editing.
     /// </summary>
     public class ClientDetailsPageViewModel : ViewModelBaseOrder
@@ -85,15 +85,15 @@ namespace EvvaZo.ViewModels
 
                     int limit;
 
-                    // Three or fewer orders are all taken; more are cut to four. With 2 orders, 2
-                    // are shown; with 7, the 4 newest are shown.
+                    // Three or fewer orders are all taken; more are cut to three. With 2 orders, 2
+                    // are shown; with 7, the 3 newest are shown.
                     if (orders.Count() <= 3)
                     {
                         limit = orders.Count();
                     }
                     else
                     {
-                        limit = 4;
+                        limit = 3;
                     }
 
                     for (int i = 0; i < limit; i++)
