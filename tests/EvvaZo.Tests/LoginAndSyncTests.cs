@@ -33,17 +33,23 @@ namespace EvvaZo.Tests
             }
         }
 
+        /// <summary>
+        /// The folder of an app in which the seller logged in online.
+        /// </summary>
+        private static string FolderOfAnOnlineLogin()
+        {
+            using (var online = new Phone())
+            {
+                online.LogIn();
+                online.On<MainPage>();
+                return online.Folder;
+            }
+        }
+
         [Fact]
         public void OfflineLoginTakesASellerWhoLoggedInOnlineBefore()
         {
-            string folder;
-            using (var online = new Phone())
-            {
-                folder = online.Folder;
-                online.LogIn();
-                online.On<MainPage>();
-            }
-            using (var phone = new Phone(folder))
+            using (var phone = new Phone(FolderOfAnOnlineLogin()))
             {
                 phone.Connected = false;
                 phone.LogIn("55566677788", "bruno456");
@@ -61,14 +67,7 @@ namespace EvvaZo.Tests
         [Fact]
         public void SyncAllFillsTheTablesAndShowsTheTimesAndRenewsAnOfflineSession()
         {
-            string folder;
-            using (var online = new Phone())
-            {
-                folder = online.Folder;
-                online.LogIn();
-                online.On<MainPage>();
-            }
-            using (var phone = new Phone(folder))
+            using (var phone = new Phone(FolderOfAnOnlineLogin()))
             {
                 phone.Connected = false;
                 phone.LogIn();

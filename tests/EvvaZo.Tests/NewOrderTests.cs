@@ -49,13 +49,7 @@ namespace EvvaZo.Tests
             using (var phone = new Phone())
             {
                 phone.Ready();
-                phone.Tap("Novo pedido");
-                phone.On<SelectClientPage>();
-                phone.TapRow(phone.Rows<ClientSelected>(2).Single(c => c.client.NickName == "Bom Preço"));
-                phone.Tap("Produtos");
-                phone.Answer("Deseja continuar?", true);
-                var page = phone.On<SelectProductsPage>();
-                var model = (SelectProductsPageViewModel)page.BindingContext;
+                var model = (SelectProductsPageViewModel)phone.ToProducts("Bom Preço").BindingContext;
                 Assert.Equal(new[] { 20.0, 5.0 }, phone.Rows<ProductSelected>(2).Select(p => p.product.Preprod.Valor));
                 Assert.False(phone.Button("Condição de pagamento").IsEnabled);
 
@@ -99,12 +93,7 @@ namespace EvvaZo.Tests
             using (var phone = new Phone())
             {
                 phone.Ready();
-                phone.Tap("Novo pedido");
-                phone.On<SelectClientPage>();
-                phone.TapRow(phone.Rows<ClientSelected>(2)[0]);
-                phone.Tap("Produtos");
-                phone.Answer("Deseja continuar?", true);
-                phone.On<SelectProductsPage>();
+                phone.ToProducts("Bom Preço");
                 phone.Pick("Açúcar Cristal 1kg", 1);
                 phone.Tap("Condição de pagamento");
                 phone.On<SelectpaymentConditionPage>();
@@ -124,8 +113,7 @@ namespace EvvaZo.Tests
             {
                 phone.Ready();
                 phone.NewOrder("Bom Preço", "30 dias", ("Café Torrado 500g", 2), ("Açúcar Cristal 1kg", 1));
-                var model = (ResumeOrderPageViewModel)phone.Top.BindingContext;
-                Phone.Until(() => model.TotalImposto > 0, "the taxes");
+                var model = phone.Summary();
                 Assert.Equal((45, 49.25), (model.Total, model.TotalImposto));
                 var cafe = model.ProductList.Single(p => p.product.Name == "Café Torrado 500g");
                 Assert.Equal((20, 22, 44), (cafe.unitPrice, cafe.unitWithTax, cafe.totalWithTax));
@@ -143,11 +131,10 @@ namespace EvvaZo.Tests
                 phone.On<MainPage>();
 
                 phone.NewOrder("Pão Quente", "À vista", ("Açúcar Cristal 1kg", 3));
-                phone.Tap("Finalizar pedido");
-                phone.Answer("finalizar esse pedido", true);
-                phone.On<MainPage>();
+                phone.Save();
 
                 phone.NewOrder("Pão Quente", "À vista", ("Café Torrado 500g", 1));
+                phone.Summary();
                 phone.Tap("Cancelar pedido");
                 phone.Answer("cancelar o pedido", true);
                 phone.On<MainPage>();

@@ -169,6 +169,7 @@ namespace EvvaZo.Tests
             list = list ?? List();
             var index = list.ItemsSource.Cast<object>().ToList().IndexOf(item);
             Assert.True(index >= 0, "no such row");
+            Until(() => ((ITemplatedItemsView<Cell>)list).TemplatedItems.Count > index, "the row on screen");
             list.NotifyRowTapped(index, null);
         }
 
@@ -203,12 +204,7 @@ namespace EvvaZo.Tests
         /// </summary>
         public void NewOrder(string client, string condition, params (string name, int quantity)[] products)
         {
-            Tap("Novo pedido");
-            On<EvvaZo.Views.SelectClientPage>();
-            TapRow(Rows<ClientSelected>(2).Single(c => c.client.NickName == client));
-            Tap("Produtos");
-            Answer("Deseja continuar?", true);
-            On<EvvaZo.Views.SelectProductsPage>();
+            ToProducts(client);
             foreach (var (name, quantity) in products)
                 Pick(name, quantity);
             Tap("Condição de pagamento");
@@ -219,18 +215,37 @@ namespace EvvaZo.Tests
         }
 
         /// <summary>
+        /// ResumeOrderPage's view model, once the page shows the order's lines and totals.
+        /// </summary>
+        public EvvaZo.ViewModels.ResumeOrderPageViewModel Summary()
+        {
+            var model = (EvvaZo.ViewModels.ResumeOrderPageViewModel)On<EvvaZo.Views.ResumeOrderPage>().BindingContext;
+            Until(() => model.ProductList != null, "the order's lines and totals");
+            return model;
+        }
+
+        /// <summary>
         /// Finishes the order on ResumeOrderPage, back to MainPage.
         /// </summary>
         public void Save()
         {
-            var model = (EvvaZo.ViewModels.ResumeOrderPageViewModel)On<EvvaZo.Views.ResumeOrderPage>().BindingContext;
-            Until(() => model.ProductList != null, "the order's lines and totals");
+            Summary();
             Tap("Finalizar pedido");
             Answer("finalizar esse pedido", true);
             On<EvvaZo.Views.MainPage>();
         }
 
         public SQLite.SQLiteConnection Database() => new SQLite.SQLiteConnection(Path.Combine(Folder, "EvvaZo.db3"));
+
+        public Page ToProducts(string client)
+        {
+            Tap("Novo pedido");
+            On<EvvaZo.Views.SelectClientPage>();
+            TapRow(Rows<ClientSelected>(2).Single(c => c.client.NickName == client));
+            Tap("Produtos");
+            Answer("Deseja continuar?", true);
+            return On<EvvaZo.Views.SelectProductsPage>();
+        }
 
         public void Pick(string product, int quantity)
         {
