@@ -120,6 +120,22 @@ namespace EvvaZo.Tests
         }
 
         [Fact]
+        public void ADownloadWithASessionTheServiceDoesNotKnowGivesTheWarning()
+        {
+            using (var phone = new Phone())
+            {
+                phone.LogIn();
+                phone.On<MainPage>();
+                phone.StartServer();
+                phone.Menu("Clientes");
+                phone.On<ClientPage>();
+                phone.Tap("Atualizar Clientes");
+                Assert.Equal("Houve um erro de comunicação, por favor tenta novamente mais tarde.", phone.Alert().Message);
+                Assert.Equal(default, Settings.ClientLastUpdate);
+            }
+        }
+
+        [Fact]
         public void ClientSearchFiltersInAnyCaseAndAnEmptyBoxShowsAll()
         {
             using (var phone = new Phone())

@@ -179,7 +179,7 @@ namespace EvvaZo.Tests
                 phone.Tap("Enviar pedidos");
                 Phone.Until(() => phone.Database().Table<Order>().Count(o => o.synchronized) == 2, "the orders sent");
                 Assert.Equal(new[] { 1001, 1002 }, phone.Database().Table<Order>().ToList().Select(o => o.IdWebService).OrderBy(i => i));
-                Assert.Equal(2, phone.Server.Orders.Count);
+                Assert.Equal(new[] { 1, 1 }, phone.Server.Orders.Select(o => o["products"].Count()));
 
                 phone.NewOrder("Pão Quente", "À vista", ("Açúcar Cristal 1kg", 2));
                 phone.Save();

@@ -42,10 +42,10 @@ namespace EvvaZo.Tests
             Folder = folder ?? Directory.CreateTempSubdirectory("evvazo-").FullName;
             var listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();
-            var port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            _port = ((IPEndPoint)listener.LocalEndpoint).Port;
             listener.Stop();
-            Server = new WebServiceStub(port, Path.Combine(AppContext.BaseDirectory, "sample-data.json"), Path.Combine(Folder, "outbox"));
-            Config.UriDefault = $"http://localhost:{port}/";
+            StartServer();
+            Config.UriDefault = $"http://localhost:{_port}/";
             Connected = true;
             AuthServices.Sair();
             foreach (var popup in PopupNavigation.Instance.PopupStack)
@@ -56,9 +56,20 @@ namespace EvvaZo.Tests
             Forms.LoadApplication(App);
         }
 
+        private readonly int _port;
+
         public string Folder { get; }
         public App App { get; }
-        public WebServiceStub Server { get; }
+        public WebServiceStub Server { get; private set; }
+
+        /// <summary>
+        /// Starts the web service anew: it knows no session of before.
+        /// </summary>
+        public void StartServer()
+        {
+            Server?.Dispose();
+            Server = new WebServiceStub(_port, Path.Combine(AppContext.BaseDirectory, "sample-data.json"), Path.Combine(Folder, "outbox"));
+        }
 
         public bool Connected
         {
