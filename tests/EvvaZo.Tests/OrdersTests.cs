@@ -23,17 +23,14 @@ namespace EvvaZo.Tests
                 phone.Menu("Pedidos");
                 var empty = phone.Find<Label>(l => l.Text == "Você não tem nenhum pedido lançado.", phone.On<ListOrderPage>());
                 Phone.Until(() => empty.IsVisible, "the empty list");
+                ((MasterPage)phone.App.MainPage).Detail.SendBackButtonPressed();
                 for (var i = 0; i < 11; i++)
                 {
-                    phone.On<ListOrderPage>();
-                    phone.Menu("Clientes");
-                    phone.On<ClientPage>();
-                    ((NavigationPage)((MasterPage)phone.App.MainPage).Detail).PopToRootAsync(false).Wait();
                     phone.NewOrder(i == 4 ? "Pão Quente" : "Bom Preço", "À vista", ("Açúcar Cristal 1kg", i + 1));
                     phone.Save();
-                    phone.Menu("Pedidos");
                 }
 
+                phone.Menu("Pedidos");
                 empty = phone.Find<Label>(l => l.Text == "Você não tem nenhum pedido lançado.", phone.On<ListOrderPage>());
                 Assert.Equal(Enumerable.Range(2, 10).Reverse(), Ids(phone, 10));
                 var newest = phone.Rows<Order>(10)[0];

@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Threading.Tasks;
 using EvvaZo.ViewModels;
 using EvvaZo.Views;
 using Xamarin.Forms;
@@ -18,7 +19,7 @@ namespace EvvaZo.Tests
         }
 
         [Fact]
-        public void EveryMenuTapPutsItsPageOnMainPageOnceAlsoAfterAReset()
+        public async Task EveryMenuTapPutsItsPageOnMainPageOnceAlsoAfterAReset()
         {
             using (var phone = new Phone())
             {
@@ -38,7 +39,7 @@ namespace EvvaZo.Tests
                     }
                 }
 
-                ((MasterPageViewModel)master.BindingContext).ReturnNavigation("/MasterPage/NavigationPage/MainPage").Wait();
+                await ((MasterPageViewModel)master.BindingContext).ReturnNavigation("/MasterPage/NavigationPage/MainPage");
                 var newMaster = (MasterPage)phone.App.MainPage;
                 Assert.NotSame(master, newMaster);
                 var oldDetail = master.Detail;
