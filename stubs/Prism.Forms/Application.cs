@@ -66,7 +66,6 @@ namespace Prism.Ioc
 {
     public interface IContainerRegistry
     {
-        IContainerRegistry Register<TFrom, TTo>() where TTo : TFrom;
         IContainerRegistry Register<T>();
         IContainerRegistry RegisterSingleton<T>();
         IContainerRegistry RegisterInstance<T>(T instance);
@@ -82,12 +81,6 @@ namespace Prism.Ioc
         {
             _container = container;
             _pages = pages;
-        }
-
-        public IContainerRegistry Register<TFrom, TTo>() where TTo : TFrom
-        {
-            _container.RegisterType<TFrom, TTo>();
-            return this;
         }
 
         public IContainerRegistry Register<T>()
