@@ -51,6 +51,11 @@ namespace Prism.Navigation
             _page = page;
         }
 
+        /// <summary>
+        /// The NavigationPage that the page is, or stands in.
+        /// </summary>
+        private NavigationPage Navigation => _page as NavigationPage ?? _page?.Parent as NavigationPage;
+
         public Task NavigateAsync(string name) => NavigateAsync(name, null);
 
         public async Task NavigateAsync(string name, NavigationParameters parameters)
@@ -61,7 +66,7 @@ namespace Prism.Navigation
             parameters = parameters ?? new NavigationParameters();
             var names = new Queue<string>(name.Split(new[] { '/' }, StringSplitOptions.RemoveEmptyEntries));
             var created = new List<Page>();
-            var navigation = _page as NavigationPage ?? _page?.Parent as NavigationPage;
+            var navigation = Navigation;
             var master = _page as MasterDetailPage ?? (navigation == null ? _page?.Parent as MasterDetailPage : null);
 
             if (name.StartsWith("/") || _page == null || (master == null && navigation == null))
@@ -91,7 +96,7 @@ namespace Prism.Navigation
 
         public async Task<bool> GoBackAsync()
         {
-            var navigation = _page as NavigationPage ?? _page?.Parent as NavigationPage;
+            var navigation = Navigation;
             if (Application.Current != _app || navigation == null || navigation.StackDepth < 2)
                 return false;
             var page = await navigation.PopAsync(false);

@@ -95,26 +95,32 @@ namespace EvvaZo.Tests
             {
                 phone.LogIn();
                 phone.On<MainPage>();
-                foreach (var (menu, button, page) in new[] {
-                    ("Clientes", "Atualizar Clientes", typeof(ClientPage)),
-                    ("Produtos", "Atualizar Produtos", typeof(ProductsPage)),
-                    ("Formas de pagamento", "Atualizar Formas de Pagamento", typeof(PaymentMethodsPage)),
-                    ("Condições de pagamento", "Atualizar Condição de Pagamento", typeof(Views.PaymentCondition)) })
+                var pages = new (string menu, string button, Type page, Func<DateTime> time)[] {
+                    ("Clientes", "Atualizar Clientes", typeof(ClientPage), () => Settings.ClientLastUpdate),
+                    ("Produtos", "Atualizar Produtos", typeof(ProductsPage), () => Settings.ProductLastUpdate),
+                    ("Formas de pagamento", "Atualizar Formas de Pagamento", typeof(PaymentMethodsPage), () => Settings.PaymentFormsLastUpdate),
+                    ("Condições de pagamento", "Atualizar Condição de Pagamento", typeof(Views.PaymentCondition), () => Settings.PaymentConditionsLastUpdate) };
+                DateTime Shown() => (DateTime)phone.Top.BindingContext.GetType().GetProperty("LastSinc").GetValue(phone.Top.BindingContext);
+                void Open(string menu, Type page)
                 {
+                    var previous = phone.Top;
                     phone.Menu(menu);
-                    Phone.Until(() => phone.Top.GetType() == page, menu);
+                    Phone.Until(() => phone.Top != previous && phone.Top.GetType() == page, menu);
+                }
+
+                foreach (var (menu, button, page, _) in pages)
+                {
+                    Open(menu, page);
                     phone.Tap(button);
                     Assert.True(phone.Rows<object>().Count >= 2);
-                    Phone.Until(() => (DateTime)phone.Top.BindingContext.GetType().GetProperty("LastSinc").GetValue(phone.Top.BindingContext) != default, menu + " time");
+                    Phone.Until(() => Shown() != default, menu + " time");
                 }
 
                 Assert.True(Settings.PaymentFormsLastUpdate < Settings.PaymentConditionsLastUpdate);
-                foreach (var (menu, time) in new[] { ("Formas de pagamento", Settings.PaymentFormsLastUpdate), ("Condições de pagamento", Settings.PaymentConditionsLastUpdate),
-                    ("Produtos", Settings.ProductLastUpdate), ("Clientes", Settings.ClientLastUpdate) })
+                foreach (var (menu, _, page, time) in pages.Reverse())
                 {
-                    phone.Menu(menu);
-                    Phone.Until(() => (phone.Top.BindingContext as ViewModelBase)?.GetType().GetProperty("LastSinc") != null && phone.Top.Title.StartsWith(menu.Substring(0, 5)), menu);
-                    Assert.Equal(time, (DateTime)phone.Top.BindingContext.GetType().GetProperty("LastSinc").GetValue(phone.Top.BindingContext));
+                    Open(menu, page);
+                    Assert.Equal(time(), Shown());
                 }
             }
         }

@@ -246,7 +246,12 @@ namespace EvvaZo.Tests
             On<EvvaZo.Views.MainPage>();
         }
 
-        public SQLite.SQLiteConnection Database() => new SQLite.SQLiteConnection(Path.Combine(Folder, "EvvaZo.db3"));
+        private SQLite.SQLiteConnection _database;
+
+        /// <summary>
+        /// The app's database, read beside the app.
+        /// </summary>
+        public SQLite.SQLiteConnection Database() => _database ?? (_database = new SQLite.SQLiteConnection(Path.Combine(Folder, "EvvaZo.db3")));
 
         public Page ToProducts(string client)
         {
@@ -273,6 +278,7 @@ namespace EvvaZo.Tests
             MessagingCenter.Unsubscribe<Page, AlertArguments>(_subscriber, Page.AlertSignalName);
             MessagingCenter.Unsubscribe<Page, PromptArguments>(_subscriber, Page.PromptSignalName);
             Connected = true;
+            _database?.Dispose();
             Server.Dispose();
         }
     }

@@ -17,16 +17,16 @@ namespace EvvaZo.Converters
     /// </summary>
     public class IsListEmptyConverter : IValueConverter
     {
-        public object Convert(object value, Type targetType, object parameter, CultureInfo culture) =>
-            !(value is IEnumerable list) || !list.GetEnumerator().MoveNext();
+        public object Convert(object value, Type targetType, object parameter, CultureInfo culture) => IsEmpty(value);
+
+        internal static bool IsEmpty(object value) => !(value is IEnumerable list) || !list.GetEnumerator().MoveNext();
 
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture) => throw new NotSupportedException();
     }
 
     public class IsNotEmptyConverter : IValueConverter
     {
-        public object Convert(object value, Type targetType, object parameter, CultureInfo culture) =>
-            !(bool)new IsListEmptyConverter().Convert(value, targetType, parameter, culture);
+        public object Convert(object value, Type targetType, object parameter, CultureInfo culture) => !IsListEmptyConverter.IsEmpty(value);
 
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture) => throw new NotSupportedException();
     }
