@@ -112,7 +112,7 @@ namespace EvvaZo.Tests
                 {
                     Open(menu, page);
                     phone.Tap(button);
-                    Assert.True(phone.Rows<object>().Count >= 2);
+                    phone.Rows<object>(2);
                     Phone.Until(() => Shown() != default, menu + " time");
                 }
 

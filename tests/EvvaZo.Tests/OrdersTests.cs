@@ -142,7 +142,8 @@ namespace EvvaZo.Tests
                 ConsultNewest(phone);
                 phone.Tap("Editar Pedido");
                 phone.On<SelectClientPage>();
-                Assert.Equal("Bom Preço", phone.Rows<ClientSelected>(2).Single(c => c.selected).client.NickName);
+                // The list comes before the mark of the order's client, as on the phone.
+                Phone.Until(() => phone.Rows<ClientSelected>(2).Single(c => c.selected).client.NickName == "Bom Preço", "the order's client marked");
                 phone.Tap("Produtos");
                 phone.Answer("Deseja continuar?", true);
                 phone.On<SelectProductsPage>();
