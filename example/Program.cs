@@ -30,7 +30,7 @@ namespace EvvaZo.Example
     {
         public static void Main(string[] args)
         {
-            var folder = args.Length > 0 ? args[0] : Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), ".evvazo");
+            var folder = args.Length > 0 ? args[0] : Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".evvazo");
             Directory.CreateDirectory(folder);
             Forms.Init();
             var app = new App(new PlatformInitializer(folder));

@@ -25,19 +25,29 @@ namespace Xamarin.Forms.Platform.Headless
         }
 
         /// <summary>
-        /// Shows the application: waits for its first page, then puts every page that comes on
-        /// screen on this platform, so that its alerts and prompts are sent.
+        /// Shows the application: puts every page that the app attaches on this platform, on the
+        /// thread that attaches it, so that its alerts and prompts are sent; returns once the
+        /// first page is attached.
         /// </summary>
         public static void LoadApplication(Application application)
         {
-            SpinWait.SpinUntil(() => application.MainPage != null, TimeSpan.FromSeconds(30));
+            var shown = false;
             application.DescendantAdded += (sender, e) => Show(e.Element);
             application.PropertyChanged += (sender, e) =>
             {
                 if (e.PropertyName == nameof(Application.MainPage))
+                {
                     Show(application.MainPage);
+                    shown = true;
+                }
             };
-            Show(application.MainPage);
+            // A first page that the app attached before this stands among its children already.
+            if (((IElementController)application).LogicalChildren.Contains(application.MainPage))
+            {
+                Show(application.MainPage);
+                shown = true;
+            }
+            SpinWait.SpinUntil(() => shown, TimeSpan.FromSeconds(30));
         }
 
         private static void Show(Element element)

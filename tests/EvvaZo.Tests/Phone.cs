@@ -77,7 +77,7 @@ namespace EvvaZo.Tests
         }
 
         /// <summary>
-        /// The page on top: an open popup, else the page on screen.
+        /// The page on top: an open popup, else the page on screen, once the platform shows it.
         /// </summary>
         public Page Top
         {
@@ -94,7 +94,7 @@ namespace EvvaZo.Tests
                     else if (page is NavigationPage navigation)
                         page = navigation.CurrentPage;
                     else
-                        return page;
+                        return page != null && page.IsPlatformEnabled ? page : null;
                 }
             }
         }
