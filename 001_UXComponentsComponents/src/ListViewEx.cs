@@ -33,7 +33,7 @@ namespace UXComponents.Components
         void ListView_ItemTapped(object sender, ItemTappedEventArgs e)
         {
             ((ListView)sender).SelectedItem = null;
-            if (ItemTappedCommand != null && ItemTappedCommand.CanExecute(null))
+            if (ItemTappedCommand != null && ItemTappedCommand.CanExecute(e.Item))
             {
                 // The command receives the tapped entry as its parameter.
                 ItemTappedCommand.Execute(e.Item);
