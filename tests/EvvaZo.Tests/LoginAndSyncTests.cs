@@ -51,6 +51,7 @@ namespace EvvaZo.Tests
         {
             using (var phone = new Phone(FolderOfAnOnlineLogin()))
             {
+                Assert.NotEqual(Phone.Senha, Assert.Single(phone.Database().Table<Vendedor>().ToList()).Senha);
                 phone.Connected = false;
                 phone.LogIn("55566677788", "bruno456");
                 Assert.Equal("CPF ou senha inválido.", phone.Alert().Message);
@@ -85,6 +86,12 @@ namespace EvvaZo.Tests
                 Assert.Equal(new[] { 3, 3, 3, 3, 6, 8 }, new[] { db.Table<Client>().Count(), db.Table<Models.PaymentCondition>().Count(),
                     db.Table<PaymentMethods>().Count(), db.Table<Product>().Count(), db.Table<Preprod>().Count(), db.Table<Impest>().Count() });
                 Assert.True(phone.NoAlert());
+
+                phone.Connected = false;
+                phone.Tap("Sincronizar tudo");
+                Assert.Equal("Sem Conexão", phone.Alert().Title);
+                Assert.Equal((3, 6), (db.Table<Product>().Count(), db.Table<Preprod>().Count()));
+                Assert.NotEqual(default, Settings.ProductLastUpdate);
             }
         }
 

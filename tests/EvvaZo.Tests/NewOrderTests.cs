@@ -84,6 +84,10 @@ namespace EvvaZo.Tests
 
                 phone.Type("Procurar", "café");
                 Assert.Equal("Café Torrado 500g", Assert.Single(phone.Rows<ProductSelected>()).product.Name);
+                phone.Pick("Café Torrado 500g", 1);
+                phone.TapRow(phone.Rows<ProductSelected>().Single());
+                Phone.Until(() => model.TotalOrder == 10, "the total without the line again");
+                Assert.True(phone.Button("Condição de pagamento").IsEnabled);
             }
         }
 

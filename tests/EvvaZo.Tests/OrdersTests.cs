@@ -26,6 +26,14 @@ namespace EvvaZo.Tests
                 ((MasterPage)phone.App.MainPage).Detail.SendBackButtonPressed();
                 for (var i = 0; i < 11; i++)
                 {
+                    if (i == 10)
+                    {
+                        phone.Menu("Pedidos");
+                        var first = phone.List(phone.On<ListOrderPage>()).ItemsSource;
+                        phone.Tap(">|");
+                        Phone.Until(() => phone.List().ItemsSource != first && Ids(phone, 10).SequenceEqual(Enumerable.Range(1, 10).Reverse()), "the oldest ten");
+                        ((MasterPage)phone.App.MainPage).Detail.SendBackButtonPressed();
+                    }
                     phone.NewOrder(i == 4 ? "Pão Quente" : "Bom Preço", "À vista", ("Açúcar Cristal 1kg", i + 1));
                     phone.Save();
                 }
@@ -36,6 +44,7 @@ namespace EvvaZo.Tests
                 var newest = phone.Rows<Order>(10)[0];
                 Assert.Equal(("11/11", "Bom Preço", 55.0, false), (newest.CodUltimoPedido, newest.cliente.NickName, newest.total, newest.synchronized));
                 Assert.False(empty.IsVisible);
+                phone.Type("Procurar", "padaria");
                 foreach (var (button, ids) in new[] { (">", new[] { 1 }), ("<", Enumerable.Range(2, 10).Reverse().ToArray()), (">|", new[] { 1 }), ("|<", Enumerable.Range(2, 10).Reverse().ToArray()) })
                 {
                     phone.Tap(button);

@@ -7,8 +7,8 @@ using EvvaZo.Services;
 namespace EvvaZo.Methods
 {
     /// <summary>
-    /// Asks the web service, and keeps the seller with the typed password for later offline
-    /// logins.
+    /// Asks the web service, and keeps the seller with a hash of the typed password for later
+    /// offline logins.
     /// </summary>
     public class LoginOnlineMethod : ILoginMethod
     {
@@ -47,6 +47,8 @@ namespace EvvaZo.Methods
             var vendedor = _vendedorServices.LocalFindByLoginAndPassword(cpf, senha);
             if (vendedor == null)
                 throw new LoginFailedException();
+            // The session keeps the typed password, which Sync.CheckLogin sends to renew it online.
+            vendedor.Senha = senha;
             return Task.FromResult(new AuthService { Vendedor = vendedor });
         }
     }

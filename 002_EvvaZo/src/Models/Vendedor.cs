@@ -3,7 +3,8 @@ using SQLite;
 namespace EvvaZo.Models
 {
     /// <summary>
-    /// The seller; stored with the password typed at the last online login, for offline logins.
+    /// The seller; stored with a hash of the password typed at the last online login, for
+    /// offline logins.
     /// </summary>
     public class Vendedor
     {

@@ -75,10 +75,10 @@ namespace EvvaZo.Services
 
         public async Task SyncAll()
         {
-            limparPreprodEProdutos();
-
             if (CrossConnectivity.Current.IsConnected)
             {
+                limparPreprodEProdutos();
+
                 var list = SyncAllObjects();
 
                 foreach (var item in list)

@@ -61,6 +61,8 @@ namespace EvvaZo.Sync
                                 ProgressDialog.Hide();
                                 await _pageDialogService.DisplayAlertAsync("Sem Conexão", "Erro ao fazer a sincronização, por favor verifique sua internet e tente novamente.", "Fechar");
                                 Crashes.TrackError(x);
+                                // One alert is enough: the orders left stay unsent for the next run.
+                                break;
                             }
 
                         }
@@ -72,6 +74,7 @@ namespace EvvaZo.Sync
                 }
 
                 ProgressDialog.Hide();
+                ProgressDialog.Dispose();
             }
             else
             {

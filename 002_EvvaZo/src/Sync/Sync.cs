@@ -60,7 +60,7 @@ namespace EvvaZo.Sync
         }
 
         /// <summary>
-        /// A login loaded without a session token is renewed online with the stored CPF and
+        /// A login loaded without a session token is renewed online with the session's CPF and
         /// password, so later requests carry a session.
         /// </summary>
         protected async Task CheckLogin()

@@ -139,11 +139,12 @@ namespace EvvaZo.ViewModels
 
                 }
 
-                // Newest first. Search then takes at most Records entries from this list.
+                // Newest first. At most Records entries of this list are shown.
                 OrdersWithoutFilter = Ordenstest.OrderByDescending(o => o.Id).ToList();
-
-                Search();
             });
+            // Set after the background work, on the calling (UI) thread, since Orders is bound;
+            // and whatever the search box holds, so that paging always shows its window.
+            Orders = OrdersWithoutFilter.Take(Records).ToList();
             ProgressDialog.Hide();
         }
 
@@ -281,9 +282,10 @@ namespace EvvaZo.ViewModels
 
             RecordPosition = 0;
 
-            // The oldest window starts at Id 0 and spans the remainder. A last Id of 25 gives
-            // Records 5, so Ids 0 to 5 are read.
-            Records = QtdRecord % Records;
+            // The oldest window starts at Id 0 and spans the remainder, or a whole window when
+            // the last Id is a multiple of ten. A last Id of 25 gives Records 5, so Ids 0 to 5
+            // are read; a last Id of 20 gives Ids 0 to 10.
+            Records = QtdRecord % Records == 0 ? Records : QtdRecord % Records;
 
             await FillsOrders();
         }

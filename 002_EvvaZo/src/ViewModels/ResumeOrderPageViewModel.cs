@@ -199,11 +199,12 @@ namespace EvvaZo.ViewModels
                     }
                         
                     // Reached only if the save succeeded; on an exception the user stays on this
-                    // page with no message.
+                    // page and is told.
                     await NavigationService.NavigateAsync("/MasterPage/NavigationPage/MainPage");
                 }
                 catch (Exception)
                 {
+                    await _dialogService.DisplayAlertAsync("Erro", "Houve um erro ao finalizar o pedido.", "OK");
                 }
             }
         }

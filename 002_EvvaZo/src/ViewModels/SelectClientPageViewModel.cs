@@ -87,35 +87,37 @@ namespace EvvaZo.ViewModels
         public async System.Threading.Tasks.Task FillsClient()
         {
             Client clientSelected = _orderService.GetClientOder();
+            List<ClientSelected> clients = new List<ClientSelected>();
 
             await System.Threading.Tasks.Task.Run(() =>
             {
-                List<ClientSelected> clients = new List<ClientSelected>();
                 _dataBase.DbConnection.Table<Client>().OrderBy(o => o.NickName).Where(o => o.Inative == 0).ToList().ForEach(item =>
                 {
 
                     clients.Add(new ClientSelected() { client = item, idClientNome = item.idClientName });
 
                 });
-
-                Clients = new ObservableCollection<ClientSelected>(clients);
-                // Both fields point at the same collection, so a later in-place replacement in
-                // Clients also changes ClientsOriginal while no search is active.
-                ClientsOriginal = Clients;
-                if (clientSelected != null)
-                {
-
-                    int idx = Clients.IndexOf(Clients.Where(o => o.client.Id == clientSelected.Id).FirstOrDefault());
-                    // A client held by the order but now inactive or deleted is not found;
-                    // ClientExist then stays false and navigation stays blocked.
-                    if (idx > -1)
-                    {
-                        Clients[idx].selected = true;
-                        ClientExist = true;
-                    }
-                }
-                CanSelectProduct();
             });
+
+            // The list is built in the background; Clients and ClientExist are bound, so they
+            // are set on the calling (UI) thread.
+            Clients = new ObservableCollection<ClientSelected>(clients);
+            // Both fields point at the same collection, so a later in-place replacement in
+            // Clients also changes ClientsOriginal while no search is active.
+            ClientsOriginal = Clients;
+            if (clientSelected != null)
+            {
+
+                int idx = Clients.IndexOf(Clients.Where(o => o.client.Id == clientSelected.Id).FirstOrDefault());
+                // A client held by the order but now inactive or deleted is not found;
+                // ClientExist then stays false and navigation stays blocked.
+                if (idx > -1)
+                {
+                    Clients[idx].selected = true;
+                    ClientExist = true;
+                }
+            }
+            CanSelectProduct();
         }
 
         public void ShowDialog()
@@ -171,6 +173,12 @@ namespace EvvaZo.ViewModels
 
 
             Clients[idx] = updateItem;
+            // Under a search the mark moves in the whole list too, where the old one may be hidden.
+            if (Clients != ClientsOriginal)
+            {
+                ClientsOriginal.Where(o => o.selected).ToList().ForEach(o => o.selected = false);
+                ClientsOriginal[ClientsOriginal.IndexOf(ClientsOriginal.First(o => o.client.Id == updateItem.client.Id))] = updateItem;
+            }
 
             _orderService.SetClientOder((ClientSelected)client);
             // Set even if the tap toggled the mark off, since the tapped client is still stored as

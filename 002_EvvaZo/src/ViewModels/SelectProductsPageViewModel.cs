@@ -303,7 +303,8 @@ namespace EvvaZo.ViewModels
                 Products[indice] = ProductClick;
             }
 
-            ProductExist = Products.Contains(Products.Where(o => o.selected == true).FirstOrDefault());
+            // Read from the whole list, since a search may hide products that are still picked.
+            ProductExist = ProductsOriginal.Contains(ProductsOriginal.Where(o => o.selected == true).FirstOrDefault());
 
         }
 

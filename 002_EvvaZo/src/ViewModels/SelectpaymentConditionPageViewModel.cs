@@ -90,34 +90,31 @@ namespace EvvaZo.ViewModels
         /// </summary>
         public async Task FillsMethods()
         {
+            string selecteMethod = _orderService.getPaymentCondition();
+            List<PaymentConditionSelected> methods = new List<PaymentConditionSelected>();
 
-            await System.Threading.Tasks.Task.Run(() =>
+            // Only the table is read in the background: the list and ExistMethod are bound, so
+            // they are set on the calling (UI) thread.
+            (await System.Threading.Tasks.Task.Run(() => _dataBase.DbConnection.Table<PaymentCondition>().ToList())).ForEach(item =>
             {
-                string selecteMethod = _orderService.getPaymentCondition();
-                List<PaymentConditionSelected> methods = new List<PaymentConditionSelected>();
-                _dataBase.DbConnection.Table<PaymentCondition>().ToList().ForEach(item =>
+                // Matched by name, so several conditions sharing that name would all be
+                // marked.
+                if (selecteMethod == item.Name)
                 {
-                    // Matched by name, so several conditions sharing that name would all be
-                    // marked.
-                    if (selecteMethod == item.Name)
-                    {
-                        methods.Add(new PaymentConditionSelected() { condition = item, selected = true });
-                        // Set from the background thread; a condition already on the order enables
-                        // moving on without a new tap.
-                        ExistMethod = true;
-                    }
-                    else
-                    {
-                        methods.Add(new PaymentConditionSelected() { condition = item });
-                    }
+                    methods.Add(new PaymentConditionSelected() { condition = item, selected = true });
+                    // A condition already on the order enables moving on without a new tap.
+                    ExistMethod = true;
+                }
+                else
+                {
+                    methods.Add(new PaymentConditionSelected() { condition = item });
+                }
 
-                });
-
-                PaymentConditionlist = new ObservableCollection<PaymentConditionSelected>(methods);
-
-                CanResumeOrder();
             });
 
+            PaymentConditionlist = new ObservableCollection<PaymentConditionSelected>(methods);
+
+            CanResumeOrder();
         }
 
         public override async void OnNavigatedTo(NavigationParameters parameters)
