@@ -130,10 +130,10 @@ namespace EvvaZo.ViewModels
         }
 
 
-        public async void toEditOrder(object OrderSelectedSelected)
+        public async void toEditOrder(object OrderSelected)
         {
 
-            var order = (Order)OrderSelectedSelected;
+            var order = (Order)OrderSelected;
 
             // The order is flagged as editing before the service receives it, so the consult page
             // opens it as an existing order.

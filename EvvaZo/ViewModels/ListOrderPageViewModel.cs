@@ -91,12 +91,12 @@ namespace EvvaZo.ViewModels
 
                 int idVendedor = AuthServices.UserAuth.Vendedor.Id;
 
-                var Ordenstest = _dataBase.DbConnection.Table<Order>().Where(o => o.Id >= RecordPosition && o.Id <= RecordPositionLast && o.idVendedor == idVendedor).ToList();
+                var orders = _dataBase.DbConnection.Table<Order>().Where(o => o.Id >= RecordPosition && o.Id <= RecordPositionLast && o.idVendedor == idVendedor).ToList();
 
-                for (int i = 0; i < Ordenstest.Count(); i++)
+                for (int i = 0; i < orders.Count(); i++)
                 {
 
-                    var order = Ordenstest[i];
+                    var order = orders[i];
 
                     // Each order's product lines are filled with their product and that product's
                     // last Preprod row.
@@ -117,30 +117,30 @@ namespace EvvaZo.ViewModels
                     }
 
 
-                    Ordenstest[i].products = productSelecteds;
+                    orders[i].products = productSelecteds;
 
                     var client = _dataBase.DbConnection.Table<Client>().Where(o => o.Id == order.IdClient).FirstOrDefault();
 
-                    Ordenstest[i].cliente = client;
+                    orders[i].cliente = client;
 
                     var paymentCondition = _dataBase.DbConnection.Table<PaymentCondition>().Where(o => o.Id == order.idPaymentCondition).FirstOrDefault();
 
-                    Ordenstest[i].paymentCondition = paymentCondition;
+                    orders[i].paymentCondition = paymentCondition;
 
                     var paymentMethod = _dataBase.DbConnection.Table<PaymentMethods>().Where(o => o.Id == order.idpaymentMethods).FirstOrDefault();
 
-                    Ordenstest[i].paymentMethods = paymentMethod;
+                    orders[i].paymentMethods = paymentMethod;
 
                     var ultimoPedido = _dataBase.DbConnection.Table<Order>().Where(o => o.Id == QtdRecord).OrderByDescending(o => o.Id).ToList();
 
                     // Produces "current/last". For example, order 18 with last Id 25 becomes
                     // "18/25".
-                    Ordenstest[i].CodUltimoPedido = Ordenstest[i].Id.ToString() + '/' + ultimoPedido[0].Id.ToString();
+                    orders[i].CodUltimoPedido = orders[i].Id.ToString() + '/' + ultimoPedido[0].Id.ToString();
 
                 }
 
                 // Newest first. At most Records entries of this list are shown.
-                OrdersWithoutFilter = Ordenstest.OrderByDescending(o => o.Id).ToList();
+                OrdersWithoutFilter = orders.OrderByDescending(o => o.Id).ToList();
             });
             // Set after the background work, on the calling (UI) thread, since Orders is bound;
             // and whatever the search box holds, so that paging always shows its window.
@@ -167,10 +167,10 @@ namespace EvvaZo.ViewModels
             });
         }
 
-        public async void toEditOrder(object OrderSelectedSelected)
+        public async void toEditOrder(object OrderSelected)
         {
 
-            var order = (Order)OrderSelectedSelected;
+            var order = (Order)OrderSelected;
 
             order.editing = true;
 
@@ -240,7 +240,7 @@ namespace EvvaZo.ViewModels
             try
             {
 
-                var page = new View1(receiveItem, listAux, _orderService, _navigationService);
+                var page = new PopupSearchClients(receiveItem, listAux, _orderService, _navigationService);
 
                 page.Padding = 10;
 

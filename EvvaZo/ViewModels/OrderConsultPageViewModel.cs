@@ -132,14 +132,14 @@ namespace EvvaZo.ViewModels
         /// </summary>
         public async void EnviarEmailImp()
         {
-            var emailbay = await UserDialogs.Instance.PromptAsync(new PromptConfig()
+            var emailPrompt = await UserDialogs.Instance.PromptAsync(new PromptConfig()
                 .SetTitle("Qual e-mail você deseja enviar?")
                 .SetPlaceholder("E-mail")
                 .SetInputMode(InputType.Email)
                 .SetOkText("Enviar")
                 .SetCancelText("Cancelar")
                 .SetText(_orderService.Order.cliente.Email));
-            if (emailbay.Ok)
+            if (emailPrompt.Ok)
             {
                 var loadDg = UserDialogs.Instance.Loading("Enviando e-mail...", null, null, true);
                 // Stays 0 when the send throws, so a failure shows both the connectivity alert and
@@ -147,7 +147,7 @@ namespace EvvaZo.ViewModels
                 int isSendEmail = 0;
                 try
                 {
-                    isSendEmail = await _orderService.EnviarEmail(emailbay.Text, Order.TipoRelatorio.ComImposto);
+                    isSendEmail = await _orderService.EnviarEmail(emailPrompt.Text, Order.TipoRelatorio.ComImposto);
 
                 }
                 catch (Exception e)
@@ -175,20 +175,20 @@ namespace EvvaZo.ViewModels
         /// </summary>
         public async void EnviarEmail()
         {
-            var emailbay = await UserDialogs.Instance.PromptAsync(new PromptConfig()
+            var emailPrompt = await UserDialogs.Instance.PromptAsync(new PromptConfig()
                .SetTitle("Qual e-mail você deseja enviar?")
                .SetPlaceholder("E-mail")
                .SetInputMode(InputType.Email)
                .SetOkText("Enviar")
                .SetCancelText("Cancelar")
                .SetText(_orderService.Order.cliente.Email));
-            if (emailbay.Ok)
+            if (emailPrompt.Ok)
             {
                 int isSendEmail = 0;
                 var loadDg = UserDialogs.Instance.Loading("Enviando e-mail...", null, null, true);
                 try
                 {
-                    isSendEmail = await _orderService.EnviarEmail(emailbay.Text, Order.TipoRelatorio.SemImposto);
+                    isSendEmail = await _orderService.EnviarEmail(emailPrompt.Text, Order.TipoRelatorio.SemImposto);
 
                 }
                 catch (Exception e)

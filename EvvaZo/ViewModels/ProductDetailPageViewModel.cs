@@ -42,9 +42,9 @@ namespace EvvaZo.ViewModels
             this.ProgressDialog = this.openDialog.Progress(cfg);
         }
         /// <summary>
-        /// Despite its name, loads a Product; Find gives null when no row has this id.
+        /// Find gives null when no row has this id.
         /// </summary>
-        public async Task GetClient(int id)
+        public async Task GetProduct(int id)
         {
             await Task.Run(() =>
             {
@@ -57,7 +57,7 @@ namespace EvvaZo.ViewModels
             ShowDialog();
             // The "id" parameter must exist and be an int, or the cast throws before the dialog is
             // hidden.
-            await GetClient((int)parameters["id"]);
+            await GetProduct((int)parameters["id"]);
             ProgressDialog.Hide();
 
         }

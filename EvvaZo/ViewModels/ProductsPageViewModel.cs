@@ -73,10 +73,10 @@ namespace EvvaZo.ViewModels
             var sync = this.syncService.CreateSync<Sync.ProductSync>();
             await syncService.SyncAlone(sync);
             // Reloads after the sync so both Products and ProductsOriginal hold the new data.
-            await FillsClient();
+            await FillsProduct();
             LastSinc = Settings.ProductLastUpdate;
         }
-        public async Task FillsClient()
+        public async Task FillsProduct()
         {
             await Task.Run(() =>
             {
@@ -100,7 +100,7 @@ namespace EvvaZo.ViewModels
         {
             base.OnNavigatedTo(parameters);
             ShowDialog();
-            await FillsClient();
+            await FillsProduct();
             ProgressDialog.Hide();
         }
         /// <summary>
@@ -110,8 +110,8 @@ namespace EvvaZo.ViewModels
         {
             var parameters = new NavigationParameters();
 
-            var cl = (Product)ProductSelected;
-            parameters.Add("id", cl.Id);
+            var product = (Product)ProductSelected;
+            parameters.Add("id", product.Id);
             await NavigationService.NavigateAsync("ProductDetailPage", parameters);
         }
 

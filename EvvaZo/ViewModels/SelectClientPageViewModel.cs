@@ -160,9 +160,9 @@ namespace EvvaZo.ViewModels
                 Clients[idxSel] = old;
             }
 
-            var clienteSelectd = (ClientSelected)client;
+            var clientSelected = (ClientSelected)client;
 
-            var idx = Clients.IndexOf(Clients.Where(o => o.client.Id == clienteSelectd.client.Id).FirstOrDefault());
+            var idx = Clients.IndexOf(Clients.Where(o => o.client.Id == clientSelected.client.Id).FirstOrDefault());
 
             // A new instance is put in the slot so the collection sees a replacement and the row
             // re-renders.
@@ -180,7 +180,7 @@ namespace EvvaZo.ViewModels
                 ClientsOriginal[ClientsOriginal.IndexOf(ClientsOriginal.First(o => o.client.Id == updateItem.client.Id))] = updateItem;
             }
 
-            _orderService.SetClientOder((ClientSelected)client);
+            _orderService.SetClientOder(clientSelected);
             // Set even if the tap toggled the mark off, since the tapped client is still stored as
             // the order's client.
             ClientExist = true;

@@ -109,10 +109,10 @@ namespace EvvaZo.ViewModels
 
         }
 
-        public async void toEditOrder(object OrderSelectedSelected)
+        public async void toEditOrder(object OrderSelected)
         {
 
-            var orderSelected = (Order)OrderSelectedSelected;
+            var orderSelected = (Order)OrderSelected;
             // Marks the order as being edited before the order service takes it, so later pages
             // treat it as an existing order.
             orderSelected.editing = true;

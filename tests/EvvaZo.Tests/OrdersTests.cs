@@ -58,7 +58,7 @@ namespace EvvaZo.Tests
                 phone.On<ListOrderPage>();
                 phone.Type("Procurar", "padaria");
                 phone.Tap("Buscar Clientes");
-                var popup = phone.On<View1>();
+                var popup = phone.On<PopupSearchClients>();
                 var client = Assert.Single(phone.Rows<Client>());
                 Assert.Equal("Padaria Pão Quente", client.Name);
                 phone.TapRow(client, phone.List(popup));

@@ -12,7 +12,7 @@ using System;
 namespace EvvaZo.popup
 {
 	[XamlCompilation(XamlCompilationOptions.Compile)]
-	public partial class View1 : PopupPage
+	public partial class PopupSearchClients : PopupPage
     {
 
 
@@ -25,7 +25,7 @@ namespace EvvaZo.popup
 		private Client _client { get; set; }
         ObservableCollection<Client> clients = new ObservableCollection<Client>();
         public ICommand OpenDetailClient { get; }
-        public View1( Action<Client> callback, List<Client> clientesBuscados,OrderService orderService, INavigationService navigationService)
+        public PopupSearchClients( Action<Client> callback, List<Client> clientesBuscados,OrderService orderService, INavigationService navigationService)
         {
             InitializeComponent();
 			OpenDetailClient = new Command(ToClientDetail);
@@ -65,7 +65,7 @@ namespace EvvaZo.popup
         /// <summary>
         /// This constructor leaves the list empty and the callback unset.
         /// </summary>
-        public View1()
+        public PopupSearchClients()
         {
             InitializeComponent();
         }
