@@ -35,8 +35,6 @@ namespace EvvaZo.Services
 
         public async Task DoLogin(string cpf, string senha)
         {
-            Login login = new Login(cpf, senha);
-
             AuthServices.UserAuth = await GetMethodLogin().MakeLogin(cpf,senha);
 
         }

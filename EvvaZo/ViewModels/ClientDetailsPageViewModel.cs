@@ -60,7 +60,6 @@ namespace EvvaZo.ViewModels
 
         public void ShowDialog()
         {
-            var cancelSrc = new System.Threading.CancellationTokenSource();
             var config = new ProgressDialogConfig()
                 .SetTitle("Aguarde")
                 .SetIsDeterministic(true);
@@ -98,9 +97,7 @@ namespace EvvaZo.ViewModels
 
                     for (int i = 0; i < limit; i++)
                     {
-                        var order = orders[i];
-
-                        ordersSelected.Add(order);
+                        ordersSelected.Add(orders[i]);
                     }
                     Orders = new ObservableCollection<Order>(ordersSelected);
                 }

@@ -91,7 +91,6 @@ namespace EvvaZo.ViewModels
 
         public void ShowDialog()
         {
-            var cancelSrc = new System.Threading.CancellationTokenSource();
             var config = new ProgressDialogConfig()
                 .SetTitle("Aguarde")
                 .SetIsDeterministic(true);

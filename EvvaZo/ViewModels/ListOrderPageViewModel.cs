@@ -73,7 +73,6 @@ namespace EvvaZo.ViewModels
 
         public void ShowDialog()
         {
-            var cancelSrc = new System.Threading.CancellationTokenSource();
             var config = new ProgressDialogConfig()
                 .SetTitle("Aguarde")
                 .SetIsDeterministic(true);
@@ -105,7 +104,6 @@ namespace EvvaZo.ViewModels
                     for (int j = 0; j < productSelecteds.Count(); j++)
                     {
                         var productId = productSelecteds[j].productId;
-                        var productSelected = productSelecteds[j].unitPrice;
                         var product = _dataBase.DbConnection.Table<Product>().Where(o => o.Id == productId).FirstOrDefault();
 
                         var preprod = _dataBase.DbConnection.Table<Preprod>().Where(o => o.IdProduto == productId).LastOrDefault();

@@ -253,9 +253,7 @@ namespace EvvaZo.ViewModels
         /// </summary>
         public async void DeleteOrder()
         {
-            string msgError = "Deseja realmente deletar esse pedido?";
-            
-            if (await _dialogService.DisplayAlertAsync("Atenção", msgError, "Sim", "Não"))
+            if (await _dialogService.DisplayAlertAsync("Atenção", "Deseja realmente deletar esse pedido?", "Sim", "Não"))
             {
                 _orderService.DeleteOrder();
                 await NavigationService.GoBackAsync();

@@ -82,7 +82,6 @@ namespace EvvaZo.ViewModels
 
         public void ShowDialog()
         {
-            var cancel = new CancellationTokenSource();
             var cfg = new ProgressDialogConfig()
                 .SetTitle("Aguarde")
                 .SetIsDeterministic(true);

@@ -35,7 +35,6 @@ namespace EvvaZo.ViewModels
         }
         public void ShowDialog()
         {
-            var cancel = new System.Threading.CancellationTokenSource();
             var cfg = new ProgressDialogConfig()
                 .SetTitle("Aguarde")
                 .SetIsDeterministic(true);

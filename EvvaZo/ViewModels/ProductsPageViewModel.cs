@@ -90,7 +90,6 @@ namespace EvvaZo.ViewModels
 
         public void ShowDialog()
         {
-            var cancel = new CancellationTokenSource();
             var cfg = new ProgressDialogConfig()
                 .SetTitle("Aguarde")
                 .SetIsDeterministic(true);
@@ -126,9 +125,8 @@ namespace EvvaZo.ViewModels
                 // TextSearch is left upper-cased, so the box shows the text in capitals after a
                 // search.
                 this.TextSearch = this.TextSearch.ToUpper();
-                List<Product> clientes = ProductsOriginal
+                Products = ProductsOriginal
                 .Where(o => o.DisplayName.ToUpper().Contains(this.TextSearch.ToUpper())).ToList();
-                Products = clientes;
             }
             else
             {

@@ -160,9 +160,7 @@ namespace EvvaZo.ViewModels
         /// </summary>
         public async void CloseOrder()
         {
-            string msgError = "Deseja realmente cancelar o pedido?";
-            
-            if (await _dialogService.DisplayAlertAsync("Atenção", msgError, "Sim", "Não"))
+            if (await _dialogService.DisplayAlertAsync("Atenção", "Deseja realmente cancelar o pedido?", "Sim", "Não"))
             {
                 _orderService.DestroyOrder();
                 await NavigationService.NavigateAsync("/MasterPage/NavigationPage/MainPage");
@@ -175,9 +173,7 @@ namespace EvvaZo.ViewModels
         /// </summary>
         public async void SaveOrder()
         {
-            string msgError = "Você tem certeza que deseja finalizar esse pedido?";
-
-            if (await _dialogService.DisplayAlertAsync("Atenção", msgError, "Sim", "Não"))
+            if (await _dialogService.DisplayAlertAsync("Atenção", "Você tem certeza que deseja finalizar esse pedido?", "Sim", "Não"))
             {
                 var ret = _orderService.ReturnOrder();
                 ret.DateOrder = DateTime.Now.ToString("dd/MM/yyyy");

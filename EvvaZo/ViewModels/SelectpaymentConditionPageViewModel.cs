@@ -76,7 +76,6 @@ namespace EvvaZo.ViewModels
 
         public void ShowDialog()
         {
-            var cancel = new System.Threading.CancellationTokenSource();
             var config = new ProgressDialogConfig()
                 .SetTitle("Aguarde")
                 .SetIsDeterministic(true);
