@@ -48,9 +48,9 @@ namespace EvvaZo.ViewModels
         int Records = 10;
         int RecordPosition;
         /// <summary>
-        /// Holds the Id of the last Order row, not a row count.
+        /// The Id of the last Order row.
         /// </summary>
-        int QtdRecord;
+        int LastRecordId;
 
         public ListOrderPageViewModel(
             DatabaseServices database,
@@ -85,7 +85,7 @@ namespace EvvaZo.ViewModels
             await System.Threading.Tasks.Task.Run(() =>
             {
                 // The window covers Ids from RecordPosition to RecordPosition + Records,
-                // inclusive. With QtdRecord 25 and Records 10, Ids 15 to 25 are read.
+                // inclusive. With LastRecordId 25 and Records 10, Ids 15 to 25 are read.
                 var RecordPositionLast = RecordPosition + Records;
 
                 int idVendedor = AuthServices.UserAuth.Vendedor.Id;
@@ -129,7 +129,7 @@ namespace EvvaZo.ViewModels
 
                     orders[i].paymentMethods = paymentMethod;
 
-                    var ultimoPedido = _dataBase.DbConnection.Table<Order>().Where(o => o.Id == QtdRecord).OrderByDescending(o => o.Id).ToList();
+                    var ultimoPedido = _dataBase.DbConnection.Table<Order>().Where(o => o.Id == LastRecordId).OrderByDescending(o => o.Id).ToList();
 
                     // Produces "current/last". For example, order 18 with last Id 25 becomes
                     // "18/25".
@@ -155,12 +155,12 @@ namespace EvvaZo.ViewModels
                 {
                     var OrderLast = _dataBase.DbConnection.Table<Order>().Last();
 
-                    QtdRecord = OrderLast.Id;
+                    LastRecordId = OrderLast.Id;
 
                 }
 
                 // Starts on the newest window. With a last Id of 25, the start is 15.
-                RecordPosition = QtdRecord - Records;
+                RecordPosition = LastRecordId - Records;
 
             });
         }
@@ -269,7 +269,7 @@ namespace EvvaZo.ViewModels
             Records = 10;
 
             // Jumps to the newest ten Ids, never starting below 0.
-            RecordPosition = (QtdRecord - Records) < 0 ? 0 : (QtdRecord - Records);
+            RecordPosition = (LastRecordId - Records) < 0 ? 0 : (LastRecordId - Records);
 
             await FillsOrders();
         }
@@ -283,7 +283,7 @@ namespace EvvaZo.ViewModels
             // The oldest window starts at Id 0 and spans the remainder, or a whole window when
             // the last Id is a multiple of ten. A last Id of 25 gives Records 5, so Ids 0 to 5
             // are read; a last Id of 20 gives Ids 0 to 10.
-            Records = QtdRecord % Records == 0 ? Records : QtdRecord % Records;
+            Records = LastRecordId % Records == 0 ? Records : LastRecordId % Records;
 
             await FillsOrders();
         }
@@ -293,7 +293,7 @@ namespace EvvaZo.ViewModels
             Records = 10;
             // Moves one window toward newer Ids and reloads only while the next start stays below
             // the last Id.
-            if ((RecordPosition + Records) < QtdRecord)
+            if ((RecordPosition + Records) < LastRecordId)
             {
                 RecordPosition = RecordPosition + Records;
 
@@ -301,7 +301,7 @@ namespace EvvaZo.ViewModels
             }
             else
             {
-                RecordPosition = QtdRecord;
+                RecordPosition = LastRecordId;
             }
         }
         public async void LastNRecords()

@@ -90,8 +90,8 @@ namespace EvvaZo.ViewModels
                     }
                     OrdersNoFiltered[i].products = p;
 
-                    var clienteSelectd = _dataBase.DbConnection.Table<Client>().Where(o => o.Id == order.IdClient).FirstOrDefault();
-                    OrdersNoFiltered[i].cliente = clienteSelectd;
+                    var client = _dataBase.DbConnection.Table<Client>().Where(o => o.Id == order.IdClient).FirstOrDefault();
+                    OrdersNoFiltered[i].cliente = client;
                     var paymentConditionSelected = _dataBase.DbConnection.Table<PaymentCondition>().Where(o => o.Id == order.idPaymentCondition).FirstOrDefault();
                     OrdersNoFiltered[i].paymentCondition = paymentConditionSelected;
                     var paymentMethodSelected = _dataBase.DbConnection.Table<PaymentMethods>().Where(o => o.Id == order.idpaymentMethods).FirstOrDefault();
